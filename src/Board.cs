@@ -100,11 +100,11 @@ public class Board : NetworkBehaviour
             {
                 float overGap = ((i % 2) / 2f) + j;
                 
+                thisVec.Set(startPos.x + (overGap / _scaleFactor), startPos.y, ((gap * i) + startPos.z));
                 GameObject spawnedObject = Instantiate(_tilePrefab, thisVec, Quaternion.identity);
                 Debug.Log($"Spawned character {spawnedObject}");
                 Tile spawnedTile = spawnedObject.GetComponent<Tile>();
                 Debug.Log($"Spawned tile {spawnedTile}");
-                thisVec.Set(startPos.x + (overGap / _scaleFactor), startPos.y, ((gap * i) + startPos.z));
                 BootstrapNetworkManager.SpawnObj(spawnedObject);
                 ClientStoreTile(spawnedTile, j, i, thisVec, lastRow, thisRow);
                 spawnedTile.name = $"Tile {j} {i}";

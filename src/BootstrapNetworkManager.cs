@@ -83,6 +83,12 @@ public class BootstrapNetworkManager : NetworkBehaviour
       // - RPC for updating the turn across all clients
     [ServerRpc(RequireOwnership =false)] private void TurnRPC()
     {
+        TurnObserverRPC();
+    }
+
+    [ObserversRpc] private void TurnObserverRPC()
+    {
+        GameManager.UpdateGameText();
     }
 
     [ServerRpc(RequireOwnership = false)] private void PlayerJoinedServerMsg(string playerName)
