@@ -49,7 +49,6 @@ public class BootstrapManager : MonoBehaviour
     {
         if (callback.m_EChatRoomEnterResponse != 1)
         {
-            Debug.Log($"Could not enter lobby {callback.m_ulSteamIDLobby}");
             return;
         }
         CSteamID lobby = new CSteamID(callback.m_ulSteamIDLobby);

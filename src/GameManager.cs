@@ -63,7 +63,7 @@ public class GameManager : MonoBehaviour
     //writes the turn again into the kept text
     public static void UpdateGameText()
     {
-        if (instance != null && instance.gameText != null)
+        if (instance.gameText != null)
         {
             SetGameText(instance.gameText);
         }

@@ -13,11 +13,7 @@ namespace FishNet.Utility.Extension { }
 
 namespace FishNet.Connection
 {
-    public class NetworkConnection
-    {
-        public int ClientId { get; }
-        public NetworkConnection(int clientId) { ClientId = clientId; }
-    }
+    public class NetworkConnection { }
 }
 
 namespace FishNet.Object.Synchronizing
@@ -31,13 +27,11 @@ namespace FishNet.Object.Synchronizing
 
 namespace FishNet.Object
 {
-    [System.AttributeUsage(System.AttributeTargets.Method)]
     public class ServerRpcAttribute : System.Attribute
     {
-        public bool RequireOwnership { get; set; } = true;
+        public bool RequireOwnership = true;
     }
 
-    [System.AttributeUsage(System.AttributeTargets.Method)]
     public class ObserversRpcAttribute : System.Attribute { }
 
     public class NetworkBehaviour : MonoBehaviour
@@ -87,7 +81,7 @@ namespace FishNet.Managing
         // runs OnStartClient of the object's NetworkBehaviours once this process's client is started
         public void Spawn(GameObject go, NetworkConnection ownerConnection = null)
         {
-            foreach (Object.NetworkBehaviour behaviour in go.components.OfType<Object.NetworkBehaviour>().ToList())
+            foreach (Object.NetworkBehaviour behaviour in go.components.OfType<Object.NetworkBehaviour>())
             {
                 behaviour.owner = ownerConnection;
                 if (networkManager.ClientManager.Started) behaviour.OnStartClient();
@@ -106,9 +100,9 @@ namespace FishNet.Managing
         public bool StartConnection()
         {
             Started = true;
-            Connection = new NetworkConnection(networkManager.ServerManager.Clients.Count);
+            Connection = new NetworkConnection();
             if (!networkManager.ServerManager.Started) return true;
-            networkManager.ServerManager.Clients[Connection.ClientId] = Connection;
+            networkManager.ServerManager.Clients[networkManager.ServerManager.Clients.Count] = Connection;
             UnityEngine.Object.FindObjectOfType<PlayerSpawner>()?.SpawnPlayer(networkManager.ServerManager, Connection);
             return true;
         }

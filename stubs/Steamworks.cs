@@ -89,14 +89,13 @@ namespace Steamworks
         private static void Write(CSteamID lobby, Dictionary<string, string> data) =>
             File.WriteAllLines(PathOf(lobby), data.Select(pair => pair.Key + "=" + pair.Value));
 
-        private static List<string> Members(Dictionary<string, string> data) =>
-            data["members"].Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
+        private static List<string> Members(CSteamID lobby) =>
+            (Read(lobby)?["members"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
 
-        private static void Change(CSteamID lobby, Action<Dictionary<string, string>> change)
+        private static void Set(CSteamID lobby, string key, string value)
         {
             Dictionary<string, string> data = Read(lobby);
-            if (data == null) return;
-            change(data);
+            data[key] = value;
             Write(lobby, data);
         }
 
@@ -113,15 +112,10 @@ namespace Steamworks
         public static void JoinLobby(CSteamID steamIDLobby)
         {
             Dictionary<string, string> data = Read(steamIDLobby);
-            List<string> members = data == null ? null : Members(data);
+            List<string> members = Members(steamIDLobby);
             string me = SteamUser.GetSteamID().ToString();
             uint response = data == null ? 2u : members.Contains(me) || members.Count < int.Parse(data["max"]) ? 1u : 4u;
-            if (response == 1 && !members.Contains(me))
-            {
-                data["members"] = string.Join(",", members.Append(me));
-                Write(steamIDLobby, data);
-                joined.Add(steamIDLobby.m_SteamID);
-            }
+            if (response == 1 && joined.Add(steamIDLobby.m_SteamID)) Set(steamIDLobby, "members", string.Join(",", members.Append(me)));
             SteamAPI.Post(new LobbyEnter_t { m_ulSteamIDLobby = steamIDLobby.m_SteamID, m_EChatRoomEnterResponse = response });
         }
 
@@ -129,37 +123,26 @@ namespace Steamworks
         public static void LeaveLobby(CSteamID steamIDLobby)
         {
             joined.Remove(steamIDLobby.m_SteamID);
-            Dictionary<string, string> data = Read(steamIDLobby);
-            if (data == null) return;
-            List<string> members = Members(data);
+            List<string> members = Members(steamIDLobby);
             members.Remove(SteamUser.GetSteamID().ToString());
-            data["members"] = string.Join(",", members);
             if (members.Count == 0) File.Delete(PathOf(steamIDLobby));
-            else Write(steamIDLobby, data);
+            else Set(steamIDLobby, "members", string.Join(",", members));
         }
 
-        public static bool SetLobbyData(CSteamID steamIDLobby, string pchKey, string pchValue)
-        {
-            Change(steamIDLobby, data => data[pchKey] = pchValue);
-            return true;
-        }
+        public static void SetLobbyData(CSteamID steamIDLobby, string pchKey, string pchValue) => Set(steamIDLobby, pchKey, pchValue);
 
         public static string GetLobbyData(CSteamID steamIDLobby, string pchKey) =>
             Read(steamIDLobby)?.GetValueOrDefault(pchKey) ?? "";
 
         public static void SetLobbyMemberData(CSteamID steamIDLobby, string pchKey, string pchValue) =>
-            Change(steamIDLobby, data => data[SteamUser.GetSteamID() + ":" + pchKey] = pchValue);
+            Set(steamIDLobby, SteamUser.GetSteamID() + ":" + pchKey, pchValue);
 
         public static string GetLobbyMemberData(CSteamID steamIDLobby, CSteamID steamIDUser, string pchKey) =>
             Read(steamIDLobby)?.GetValueOrDefault(steamIDUser + ":" + pchKey) ?? "";
 
-        public static int GetNumLobbyMembers(CSteamID steamIDLobby)
-        {
-            Dictionary<string, string> data = Read(steamIDLobby);
-            return data == null ? 0 : Members(data).Count;
-        }
+        public static int GetNumLobbyMembers(CSteamID steamIDLobby) => Members(steamIDLobby).Count;
 
         public static CSteamID GetLobbyMemberByIndex(CSteamID steamIDLobby, int iMember) =>
-            new CSteamID(ulong.Parse(Members(Read(steamIDLobby))[iMember]));
+            new CSteamID(ulong.Parse(Members(steamIDLobby)[iMember]));
     }
 }

@@ -70,7 +70,7 @@ namespace UnityEngine
         private static float Degrees(float radians)
         {
             float degrees = radians * 180f / MathF.PI;
-            return degrees < 0 ? degrees + 360f : degrees;
+            return (degrees + 360f) % 360f;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
@@ -88,7 +88,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Clamp(float value, float min, float max) => Math.Min(Math.Max(value, min), max);
+        public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
     }
 
     public static class Random
@@ -107,40 +107,28 @@ namespace UnityEngine
         public static float unscaledDeltaTime => 0.02f;
     }
 
-    // input is set by the host for the next frame and cleared after it
     public static class Input
     {
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static readonly HashSet<int> pressed = new HashSet<int>(), released = new HashSet<int>();
-        public static Vector2 mouseScrollDelta { get; set; }
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0f;
-        public static bool GetMouseButtonDown(int button) => pressed.Contains(button);
-        public static bool GetMouseButtonUp(int button) => released.Contains(button);
-        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
-        public static void PressMouseButton(int button) => pressed.Add(button);
-        public static void ReleaseMouseButton(int button) => released.Add(button);
-
-        internal static void Clear()
-        {
-            axes.Clear();
-            pressed.Clear();
-            released.Clear();
-            mouseScrollDelta = default;
-        }
+        // set by the host for the next frame and cleared after it: axes by name, "down 1", "up 1" for mouse buttons
+        public static readonly Dictionary<string, float> state = new Dictionary<string, float>();
+        public static Vector2 mouseScrollDelta => new Vector2(0, GetAxis("Mouse ScrollWheel"));
+        public static float GetAxis(string axisName) => state.GetValueOrDefault(axisName);
+        public static bool GetMouseButtonDown(int button) => state.ContainsKey("down " + button);
+        public static bool GetMouseButtonUp(int button) => state.ContainsKey("up " + button);
     }
 
     public enum Space { World, Self }
 
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MinAttribute : Attribute { public MinAttribute(float min) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    public class SerializeField : Attribute { }
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    public class MinAttribute : Attribute { public MinAttribute(float min) { } }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
     public class Object
     {
+        internal const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private string objectName;
         public virtual string name { get => objectName; set => objectName = value; }
-        public override string ToString() => $"{name} ({GetType().FullName})";
 
         // the copy's components are new instances carrying the original's public and [SerializeField] fields
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
@@ -154,7 +142,7 @@ namespace UnityEngine
                 Component made = (Component)Activator.CreateInstance(component.GetType());
                 for (Type type = component.GetType(); type != typeof(Component); type = type.BaseType)
                 {
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    foreach (FieldInfo field in type.GetFields(Declared))
                     {
                         if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly)
                             field.SetValue(made, field.GetValue(component));
@@ -237,7 +225,7 @@ namespace UnityEngine
             if (!(component is MonoBehaviour)) return;
             for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
             {
-                MethodInfo method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                MethodInfo method = type.GetMethod(methodName, Declared);
                 if (method == null) continue;
                 try
                 {
@@ -332,8 +320,8 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Vector3 relativeVelocity { get; set; }
-        public GameObject gameObject { get; set; }
+        public Vector3 relativeVelocity;
+        public GameObject gameObject;
     }
 
     // the host's part of the engine loop
@@ -353,7 +341,7 @@ namespace UnityEngine
                 foreach (Behaviour behaviour in behaviours.Where(b => b.enabled && b.gameObject.activeInHierarchy))
                     GameObject.Send(behaviour, message);
             }
-            Input.Clear();
+            Input.state.Clear();
         }
 
         public static void Clear() => GameObject.all.Clear();
