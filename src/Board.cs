@@ -39,8 +39,8 @@ public class Board : NetworkBehaviour
 
         for (int i = 0; i < iteration / 2; i++)
         {
-            int[] newType = new int[32];
-            int[] newTypeTwo = new int[32];
+            int[] newType = new int[iteration];
+            int[] newTypeTwo = new int[iteration];
 
             defaultType.CopyTo(newType);
             defaultType.CopyTo(newTypeTwo);
@@ -60,7 +60,7 @@ public class Board : NetworkBehaviour
         foreach (int[] i in defaultTypes)
         {
             string tmp2 = ":";
-            for(int p = 0; p < 32; p++)
+            for(int p = 0; p < i.Length; p++)
             {
                 tmp2 += $"{i[p]}";
             }

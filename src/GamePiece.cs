@@ -36,7 +36,7 @@ public class GamePiece : NetworkBehaviour
                 if(GameManager.IsMyTurn(MainMenuManager.GetLobbyCount()))
                 {
                     _originPos = _collided.GetOriginPosition();
-                    _collided.transform.rotation.Set(180, 0, 0, 0);
+                    _collided.transform.rotation = new Quaternion(180, 0, 0, 0);
                 }
             }
         }

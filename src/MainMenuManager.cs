@@ -92,6 +92,7 @@ public class MainMenuManager : MonoBehaviour
         int numPlayers = SteamMatchmaking.GetNumLobbyMembers(myLobby);
         Debug.Log(string.Format("Player Nums: {0}", numPlayers));
         instance.countedPlayers = 0;
+        instance.playerListText.SetText("");
 
         for (int i = 0; i < SteamMatchmaking.GetNumLobbyMembers(myLobby); i++)
         {

@@ -68,7 +68,7 @@ public class OrbitCamera : MonoBehaviour
         }
         if(Input.mouseScrollDelta.magnitude != 0)
         {
-            distance -= Input.mouseScrollDelta.y * 0.1f;
+            distance = Mathf.Clamp(distance - Input.mouseScrollDelta.y * 0.1f, 1f, 20f);
         }
         if(Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0)
         {
@@ -182,7 +182,7 @@ public class OrbitCamera : MonoBehaviour
         float t = 1f;
 
         //linear interpolate focal point
-        focusPoint = Vector3.Lerp(targetPoint, focusPoint, t);
+        focusPoint = Vector3.Lerp(focusPoint, targetPoint, t);
     }
 
     /*

@@ -43,7 +43,6 @@ namespace UnityEngine
         public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-        public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
         internal Quaternion inverse => new Quaternion(-x, -y, -z, w);
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)

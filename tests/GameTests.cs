@@ -116,10 +116,10 @@ public class GameTests
     [Fact]
     public void TheCameraOrbitsWithinItsBoundsZoomsAndMovesItsFocus()
     {
-        Play("create", "start", "down 1", "axis Mouse Y -100", "scroll 10");
+        Play("create", "start", "down 1", "axis Mouse Y -100", "scroll 45");
         Transform cam = GameObject.Find("cam1").transform, focus = GameObject.Find("FocusPoint").transform;
         Assert.Equal(60f, cam.rotation.eulerAngles.x, 2);
-        Assert.Equal(4f, Vector3.Distance(cam.position, focus.position), 2);
+        Assert.Equal(1f, Vector3.Distance(cam.position, focus.position), 2);
         Program.Act("axis Horizontal 1");
         Assert.Equal(0.05f, focus.position.x, 3);
     }
@@ -139,7 +139,7 @@ public class GameTests
         Collide(3.5f);
         BootstrapNetworkManager.TakeTurn();
         Collide(4.5f);
-        Assert.Equal(origin, mine.GetOriginPosition());
+        Assert.Equal((origin, new Quaternion(180, 0, 0, 0)), (mine.GetOriginPosition(), other.transform.rotation));
     }
 
     [Fact]
