@@ -27,7 +27,7 @@ public class Board : NetworkBehaviour
         iteration = 8 * _scaleFactor;
 
 
-        List<int[]> tmp = new List<int[]>();
+        defaultTypes = new List<int[]>();
         List<int> defaultType = new List<int>();
         for (int i = 0; i < iteration; i++)
         {
@@ -51,11 +51,9 @@ public class Board : NetworkBehaviour
             newType[iteration - i - 1] = 1;
             newTypeTwo[iteration - i - 2] = 1;
 
-            tmp.Add(newType);
-            tmp.Add(newTypeTwo);
+            defaultTypes.Add(newType);
+            defaultTypes.Add(newTypeTwo);
         }
-
-        defaultTypes = tmp;
 
         foreach (int[] i in defaultTypes)
         {

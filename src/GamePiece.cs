@@ -52,10 +52,10 @@ public class GamePiece : NetworkBehaviour
      */
     public int RandomizeMovement(float min, float max)
     {
-        int selected_val = ((int)Math.Floor(UnityEngine.Random.Range(min, max)));
+        int selected_val = (int)Math.Floor(UnityEngine.Random.Range(min, max));
 
         max_movement = selected_val;
-        UnityEngine.Debug.Log(selected_val);
+        Debug.Log(selected_val);
 
         return selected_val;
     }

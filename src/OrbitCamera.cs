@@ -176,9 +176,6 @@ public class OrbitCamera : MonoBehaviour
     //Discussion: note this move target with input actions?
     public void MoveTarget(Vector3 targetPoint)
     {
-        Vector3 test = focusPoint;
-        float distance = Vector3.Distance(targetPoint, test);
-
         float t = 1f;
 
         //linear interpolate focal point

@@ -29,7 +29,7 @@ public class PlayerController : NetworkBehaviour
         if (base.IsOwner)
         {
             playerCamera = Camera.main;
-            playerCamera.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+            playerCamera.transform.position = transform.position;
             playerCamera.transform.rotation = transform.rotation;
             rot_x = transform.rotation.eulerAngles.x;
             rot_y = transform.rotation.eulerAngles.y;
@@ -50,8 +50,6 @@ public class PlayerController : NetworkBehaviour
 
     void Update()
     {
-        transform.TransformDirection(Vector3.forward);
-        Vector3 test = transform.TransformDirection(Vector3.right);
         if(Input.GetMouseButtonDown(2))
         {
             middleClicked = true;
@@ -71,8 +69,7 @@ public class PlayerController : NetworkBehaviour
             GameManager.SetGameText(turn_text);
             rot_x += Input.GetAxis("Mouse Y") * 2;
             rot_y -= Input.GetAxis("Mouse X") * 2;
-            Quaternion x = Quaternion.Euler(rot_x, rot_y, 0);
-            transform.rotation = x;
+            transform.rotation = Quaternion.Euler(rot_x, rot_y, 0);
         }
     }
     private void HandleStartButton()

@@ -298,8 +298,6 @@ namespace UnityEngine
             SetPositionAndRotation(point + turn * (position - point), turn * rotation);
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
         public void Translate(Vector3 translation, Space relativeTo) =>
             position += relativeTo == Space.Self ? rotation * translation : translation;
     }
