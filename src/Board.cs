@@ -55,15 +55,15 @@ public class Board : NetworkBehaviour
             defaultTypes.Add(newTypeTwo);
         }
 
-        foreach (int[] i in defaultTypes)
+        foreach (int[] row in defaultTypes)
         {
-            string tmp2 = ":";
-            for(int p = 0; p < i.Length; p++)
+            string rowText = ":";
+            for(int p = 0; p < row.Length; p++)
             {
-                tmp2 += $"{i[p]}";
+                rowText += $"{row[p]}";
             }
 
-            Debug.Log(tmp2);
+            Debug.Log(rowText);
         }
     } 
     

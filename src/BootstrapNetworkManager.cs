@@ -74,10 +74,10 @@ public class BootstrapNetworkManager : NetworkBehaviour
         return instance.turnIndex.Value;
     }
 
-    public static void PlayerJoined(string playerMame)
+    public static void PlayerJoined(string playerName)
     {
         Debug.Log("PLAYERJOINEDMSG");
-        instance.PlayerJoinedServerMsg(playerMame);
+        instance.PlayerJoinedServerMsg(playerName);
     }
 
       // - RPC for updating the turn across all clients

@@ -8,7 +8,7 @@ public class CameraSwitch : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        if (MainMenuManager.GetLobbyCount() == 1)
+        if (MainMenuManager.GetPlayerNum() == 1)
         {
             
             cam1.SetActive(true);

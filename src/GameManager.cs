@@ -26,7 +26,7 @@ public class GameManager : MonoBehaviour
      */
     public static void TileAction(Tile tile)
     {
-        if (!IsMyTurn(MainMenuManager.GetLobbyCount()))
+        if (!IsMyTurn(MainMenuManager.GetPlayerNum()))
         {
             return;
         }

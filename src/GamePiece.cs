@@ -33,7 +33,7 @@ public class GamePiece : NetworkBehaviour
         {
             if(collisionInfo.gameObject.TryGetComponent<GamePiece>(out _collided))
             {
-                if(GameManager.IsMyTurn(MainMenuManager.GetLobbyCount()))
+                if(GameManager.IsMyTurn(MainMenuManager.GetPlayerNum()))
                 {
                     _originPos = _collided.GetOriginPosition();
                     _collided.transform.rotation = new Quaternion(180, 0, 0, 0);

@@ -68,7 +68,7 @@ public class MainMenuManager : MonoBehaviour
         menuScreen.SetActive(true);
     }
 
-    public static int GetLobbyCount()
+    public static int GetPlayerNum()
     {
         return instance.playerNum;
     }
